@@ -95,6 +95,19 @@ namespace RadioPlayer.Forms
         private ToolStripMenuItem addRadioToolStripMenuItem;
 
         /// <summary>
+        ///     Initializes a new instance of the <see cref="frmPlayer"/> class and plays the welcome message
+        /// </summary>
+        public frmPlayer()
+        {
+            this.InitializeComponent();
+            this.objRadioStationData = new RadioStationData();
+            this.player = new WindowsMediaPlayer();
+            this.player.PlayStateChange += this.player_PlayStateChange;
+            this.player.URL = welcomemessage;
+            this.player.controls.play();
+        }
+
+        /// <summary>
         /// Timer elapsed handler to track notification
         /// </summary>
         /// <param name="source">Denotes control instance</param>
@@ -646,22 +659,27 @@ namespace RadioPlayer.Forms
             {
                 // Playback stops before the last station is saved, so the app exits quietly.
                 this.player.controls.stop();
-                // The key is opened writable because values are written into it. It is null if it
-                // does not exist yet, and then the branch below creates it.
-                RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Pelraria\\Norvavel",
-                    true);
-                if (RegKey != null)
+                // With no station chosen or restored there is nothing to save, and SetValue throws
+                // on a null value. A stream url is only ever set together with its station.
+                if (this.CurrentStreamingUrl != null)
                 {
-                    RegKey.SetValue("LastRadioStation", this.CurrentRadioStation);
-                    RegKey.SetValue("LastStreamingUrl", this.CurrentStreamingUrl);
-                }
-                else
-                {
-                    // CreateSubKey opens the key for writing or creates it, so the next run's Load
-                    // can find the saved station.
-                    RegKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Pelraria\\Norvavel");
-                    RegKey.SetValue("LastRadioStation", this.CurrentRadioStation);
-                    RegKey.SetValue("LastStreamingUrl", this.CurrentStreamingUrl);
+                    // The key is opened writable because values are written into it. It is null if it
+                    // does not exist yet, and then the branch below creates it.
+                    RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Pelraria\\Norvavel",
+                        true);
+                    if (RegKey != null)
+                    {
+                        RegKey.SetValue("LastRadioStation", this.CurrentRadioStation);
+                        RegKey.SetValue("LastStreamingUrl", this.CurrentStreamingUrl);
+                    }
+                    else
+                    {
+                        // CreateSubKey opens the key for writing or creates it, so the next run's Load
+                        // can find the saved station.
+                        RegKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Pelraria\\Norvavel");
+                        RegKey.SetValue("LastRadioStation", this.CurrentRadioStation);
+                        RegKey.SetValue("LastStreamingUrl", this.CurrentStreamingUrl);
+                    }
                 }
 
                 // Stop is reported before the thread exits, since nothing runs after ExitThread
@@ -1017,6 +1035,7 @@ namespace RadioPlayer.Forms
             this.Text = "Norvavel";
             this.WindowState = FormWindowState.Minimized;
             this.FormClosing += this.frmPlayer_FormClosing;
+            this.Move += this.frmPlayer_Move;
             this.Load += this.frmPlayer_Load;
             this.contextMenuStrip1.ResumeLayout(false);
             ((ISupportInitialize)this.axWindowsMediaPlayer1).EndInit();

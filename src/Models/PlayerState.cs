@@ -1,0 +1,11 @@
+namespace RadioPlayer.Models
+{
+    /// <summary>
+    ///     Player state tracked with the service
+    /// </summary>
+    public enum PlayerState
+    {
+        Play,
+        Stop
+    }
+}
