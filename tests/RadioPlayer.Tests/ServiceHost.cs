@@ -49,7 +49,7 @@ namespace RadioPlayer.Tests
             return this.Has(text);
         }
 
-        public bool Has(string text)
+        private bool Has(string text)
         {
             lock (this.lines)
             {
