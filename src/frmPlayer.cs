@@ -210,6 +210,8 @@ namespace RadioPlayer.Forms
                     // resume.
                     this.toolStripMenuItemPlay.Text = "Play " + this.CurrentRadioStation;
                 }
+
+                RegKey.Close();
             }
 
             #endregion
@@ -686,8 +688,8 @@ namespace RadioPlayer.Forms
                 // returns control.
                 this.objRadioStationData.TrackApplication(PlayerState.Stop);
 
-                // ExitThread ends the message loop. This is the only way out, because closing the
-                // form is cancelled in frmPlayer_FormClosing.
+                // ExitThread ends the message loop. This is the user's only way out, because closing
+                // the form by the user is cancelled in frmPlayer_FormClosing.
                 Application.ExitThread();
             }
             else if (e.ClickedItem.Text == "About Norvavel")
@@ -721,6 +723,7 @@ namespace RadioPlayer.Forms
             // Any failure in the download or decode returns null, so callers must handle a missing
             // image.
             Image _tmpImage = null;
+            WebResponse webResponse = null;
 
             try
             {
@@ -733,19 +736,29 @@ namespace RadioPlayer.Forms
                 httpWebRequest.Timeout = 20000;
 
                 // Gets the web response
-                WebResponse webResponse = httpWebRequest.GetResponse();
+                webResponse = httpWebRequest.GetResponse();
 
                 // Returns the response stream
                 Stream _WebStream = webResponse.GetResponseStream();
 
+                // Copies the stream data into memory, which the image needs open for its whole life,
+                // so the response can be closed below
+                var _ImageStream = new MemoryStream();
+                _WebStream.CopyTo(_ImageStream);
+
                 // Loads the stream data to the image control
-                _tmpImage = Image.FromStream(_WebStream);
+                _tmpImage = Image.FromStream(_ImageStream);
 
                 webResponse.Close();
                 webResponse.Close();
             }
             catch (Exception _Exception)
             {
+                if (webResponse != null)
+                {
+                    webResponse.Close();
+                }
+
                 // The error is only written to the console. A windowed app has no visible console,
                 // so failures are silent to the user.
                 Console.WriteLine("Exception caught in process: {0}", _Exception.ToString());
@@ -784,6 +797,12 @@ namespace RadioPlayer.Forms
         /// <param name="e">Denotes event args instance</param>
         private void frmPlayer_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // A close for any other reason than the user's, such as Windows shutting down, goes ahead.
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                return;
+            }
+
             // Cancelling the close keeps the process and the tray icon alive. Quit in the menu is
             // the real exit.
             e.Cancel = true;

@@ -73,6 +73,10 @@ namespace RadioPlayer.Tests
 
             Assert.False(this.form.Visible);
             Assert.False(this.form.IsDisposed);
+
+            var shutdown = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+            typeof(Form).GetMethod("OnFormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this.form, new object[] { shutdown });
+            Assert.False(shutdown.Cancel);
         }
 
         [Fact]
