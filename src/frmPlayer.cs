@@ -81,17 +81,17 @@ namespace RadioPlayer.Forms
         private ContextMenuStrip contextMenuStrip1;
         private ToolStripMenuItem stopPlayingToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
-        private ToolStripMenuItem jaazToolStripMenuItem;
-        private ToolStripMenuItem latinToolStripMenuItem;
-        private ToolStripMenuItem classicalToolStripMenuItem;
-        private ToolStripMenuItem popRockToolStripMenuItem;
-        private ToolStripMenuItem oldiesToolStripMenuItem;
-        private ToolStripMenuItem chickToolStripMenuItem;
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem sportsToolStripMenuItem;
+        private ToolStripMenuItem newsToolStripMenuItem;
+        private ToolStripMenuItem jazzToolStripMenuItem;
+        private ToolStripMenuItem rockToolStripMenuItem;
+        private ToolStripMenuItem decadesToolStripMenuItem;
+        private ToolStripMenuItem danceToolStripMenuItem;
+        private ToolStripMenuItem top20ToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator2;
         private AxWindowsMediaPlayer axWindowsMediaPlayer1;
         private ToolStripMenuItem toolStripMenuItemPlay;
-        private ToolStripMenuItem toolStripMenuItem2;
+        private ToolStripMenuItem myRadiosToolStripMenuItem;
         private ToolStripMenuItem addRadioToolStripMenuItem;
 
         /// <summary>
@@ -920,15 +920,15 @@ namespace RadioPlayer.Forms
             this.toolStripMenuItemPlay = new ToolStripMenuItem();
             this.stopPlayingToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripSeparator1 = new ToolStripSeparator();
-            this.toolStripMenuItem1 = new ToolStripMenuItem();
-            this.toolStripMenuItem2 = new ToolStripMenuItem();
+            this.top20ToolStripMenuItem = new ToolStripMenuItem();
+            this.myRadiosToolStripMenuItem = new ToolStripMenuItem();
             this.addRadioToolStripMenuItem = new ToolStripMenuItem();
-            this.popRockToolStripMenuItem = new ToolStripMenuItem();
-            this.jaazToolStripMenuItem = new ToolStripMenuItem();
-            this.latinToolStripMenuItem = new ToolStripMenuItem();
-            this.classicalToolStripMenuItem = new ToolStripMenuItem();
-            this.chickToolStripMenuItem = new ToolStripMenuItem();
-            this.oldiesToolStripMenuItem = new ToolStripMenuItem();
+            this.rockToolStripMenuItem = new ToolStripMenuItem();
+            this.sportsToolStripMenuItem = new ToolStripMenuItem();
+            this.newsToolStripMenuItem = new ToolStripMenuItem();
+            this.jazzToolStripMenuItem = new ToolStripMenuItem();
+            this.danceToolStripMenuItem = new ToolStripMenuItem();
+            this.decadesToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripSeparator2 = new ToolStripSeparator();
             this.axWindowsMediaPlayer1 = new AxWindowsMediaPlayer();
             this.contextMenuStrip1.SuspendLayout();
@@ -950,14 +950,14 @@ namespace RadioPlayer.Forms
                 this.toolStripMenuItemPlay,
                 this.stopPlayingToolStripMenuItem,
                 this.toolStripSeparator1,
-                this.toolStripMenuItem1,
-                this.toolStripMenuItem2,
-                this.popRockToolStripMenuItem,
-                this.jaazToolStripMenuItem,
-                this.latinToolStripMenuItem,
-                this.classicalToolStripMenuItem,
-                this.chickToolStripMenuItem,
-                this.oldiesToolStripMenuItem,
+                this.top20ToolStripMenuItem,
+                this.myRadiosToolStripMenuItem,
+                this.rockToolStripMenuItem,
+                this.sportsToolStripMenuItem,
+                this.newsToolStripMenuItem,
+                this.jazzToolStripMenuItem,
+                this.danceToolStripMenuItem,
+                this.decadesToolStripMenuItem,
                 this.toolStripSeparator2
             });
             this.contextMenuStrip1.Name = "contextMenuStrip1";
@@ -979,20 +979,20 @@ namespace RadioPlayer.Forms
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new Size(149, 6);
 
-            // toolStripMenuItem1
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new Size(152, 22);
-            this.toolStripMenuItem1.Text = "Top 20 - UK";
+            // top20ToolStripMenuItem
+            this.top20ToolStripMenuItem.Name = "top20ToolStripMenuItem";
+            this.top20ToolStripMenuItem.Size = new Size(152, 22);
+            this.top20ToolStripMenuItem.Text = "Top 20 - UK";
 
-            // toolStripMenuItem2
-            this.toolStripMenuItem2.DropDownItems.AddRange(new ToolStripItem[]
+            // myRadiosToolStripMenuItem
+            this.myRadiosToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[]
             {
                 this.addRadioToolStripMenuItem
             });
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new Size(152, 22);
-            this.toolStripMenuItem2.Text = "My Radios";
-            this.toolStripMenuItem2.Visible = false;
+            this.myRadiosToolStripMenuItem.Name = "myRadiosToolStripMenuItem";
+            this.myRadiosToolStripMenuItem.Size = new Size(152, 22);
+            this.myRadiosToolStripMenuItem.Text = "My Radios";
+            this.myRadiosToolStripMenuItem.Visible = false;
 
             // addRadioToolStripMenuItem
             this.addRadioToolStripMenuItem.Name = "addRadioToolStripMenuItem";
@@ -1000,35 +1000,35 @@ namespace RadioPlayer.Forms
             this.addRadioToolStripMenuItem.Text = "Add Radios";
             this.addRadioToolStripMenuItem.Click += this.addRadioToolStripMenuItem_Click;
 
-            // popRockToolStripMenuItem
-            this.popRockToolStripMenuItem.Name = "popRockToolStripMenuItem";
-            this.popRockToolStripMenuItem.Size = new Size(152, 22);
-            this.popRockToolStripMenuItem.Text = "Rock";
+            // rockToolStripMenuItem
+            this.rockToolStripMenuItem.Name = "rockToolStripMenuItem";
+            this.rockToolStripMenuItem.Size = new Size(152, 22);
+            this.rockToolStripMenuItem.Text = "Rock";
 
-            // jaazToolStripMenuItem
-            this.jaazToolStripMenuItem.Name = "jaazToolStripMenuItem";
-            this.jaazToolStripMenuItem.Size = new Size(152, 22);
-            this.jaazToolStripMenuItem.Text = "Sports";
+            // sportsToolStripMenuItem
+            this.sportsToolStripMenuItem.Name = "sportsToolStripMenuItem";
+            this.sportsToolStripMenuItem.Size = new Size(152, 22);
+            this.sportsToolStripMenuItem.Text = "Sports";
 
-            // latinToolStripMenuItem
-            this.latinToolStripMenuItem.Name = "latinToolStripMenuItem";
-            this.latinToolStripMenuItem.Size = new Size(152, 22);
-            this.latinToolStripMenuItem.Text = "News";
+            // newsToolStripMenuItem
+            this.newsToolStripMenuItem.Name = "newsToolStripMenuItem";
+            this.newsToolStripMenuItem.Size = new Size(152, 22);
+            this.newsToolStripMenuItem.Text = "News";
 
-            // classicalToolStripMenuItem
-            this.classicalToolStripMenuItem.Name = "classicalToolStripMenuItem";
-            this.classicalToolStripMenuItem.Size = new Size(152, 22);
-            this.classicalToolStripMenuItem.Text = "Jazz";
+            // jazzToolStripMenuItem
+            this.jazzToolStripMenuItem.Name = "jazzToolStripMenuItem";
+            this.jazzToolStripMenuItem.Size = new Size(152, 22);
+            this.jazzToolStripMenuItem.Text = "Jazz";
 
-            // chickToolStripMenuItem
-            this.chickToolStripMenuItem.Name = "chickToolStripMenuItem";
-            this.chickToolStripMenuItem.Size = new Size(152, 22);
-            this.chickToolStripMenuItem.Text = "Dance";
+            // danceToolStripMenuItem
+            this.danceToolStripMenuItem.Name = "danceToolStripMenuItem";
+            this.danceToolStripMenuItem.Size = new Size(152, 22);
+            this.danceToolStripMenuItem.Text = "Dance";
 
-            // oldiesToolStripMenuItem
-            this.oldiesToolStripMenuItem.Name = "oldiesToolStripMenuItem";
-            this.oldiesToolStripMenuItem.Size = new Size(152, 22);
-            this.oldiesToolStripMenuItem.Text = "Decades";
+            // decadesToolStripMenuItem
+            this.decadesToolStripMenuItem.Name = "decadesToolStripMenuItem";
+            this.decadesToolStripMenuItem.Size = new Size(152, 22);
+            this.decadesToolStripMenuItem.Text = "Decades";
 
             // toolStripSeparator2
             this.toolStripSeparator2.Name = "toolStripSeparator2";
