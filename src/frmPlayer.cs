@@ -217,8 +217,8 @@ namespace RadioPlayer.Forms
             #endregion
 
             #region Filling radio menu dynamically
-            // This instance is only a holder. Each genre branch overwrites it with its own list.
-            RadioStationsModel radiostation = new RadioStationsModel();
+            // Each genre branch after Top 20 fills it with its own list.
+            RadioStationsModel radiostation;
 
             // Looping through notifypopup context menu.
             for (int i = 2; i < this.contextMenuStrip1.Items.Count; i++)
@@ -368,9 +368,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                // This empty model is replaced at once by the genre list on the next line.
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetRockStation();
+                RadioStationsModel model = data.GetRockStation();
                 // The station is matched by its exact name. If no entry matches, the URL is left
                 // unchanged and play() below restarts whatever was loaded before. With duplicate
                 // names, the first entry wins.
@@ -417,8 +415,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetSportsStation();
+                RadioStationsModel model = data.GetSportsStation();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -458,8 +455,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetNewsStation();
+                RadioStationsModel model = data.GetNewsStation();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -499,8 +495,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetJazzStation();
+                RadioStationsModel model = data.GetJazzStation();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -540,8 +535,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetDanceStation();
+                RadioStationsModel model = data.GetDanceStation();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -582,8 +576,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetDecadesStation();
+                RadioStationsModel model = data.GetDecadesStation();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -622,8 +615,7 @@ namespace RadioPlayer.Forms
 
                 // Get url from station list and assign it to media player control
                 RadioStationData data = new RadioStationData();
-                RadioStationsModel model = new RadioStationsModel();
-                model = data.GetTop20Station();
+                RadioStationsModel model = data.GetTop20Station();
                 if (model.RadioList.Any(w => w.name == Convert.ToString(sender)))
                 {
                     this.player.URL = model.RadioList.Where(w => w.name == Convert.ToString(sender))
@@ -667,7 +659,7 @@ namespace RadioPlayer.Forms
                 {
                     // The key is opened writable because values are written into it. It is null if it
                     // does not exist yet, and then the branch below creates it.
-                    RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\Pelraria\\Norvavel",
+                    RegistryKey RegKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Pelraria\\Norvavel",
                         true);
                     if (RegKey != null)
                     {
@@ -749,7 +741,6 @@ namespace RadioPlayer.Forms
                 // Loads the stream data to the image control
                 _tmpImage = Image.FromStream(_ImageStream);
 
-                webResponse.Close();
                 webResponse.Close();
             }
             catch (Exception _Exception)
